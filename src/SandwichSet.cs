@@ -240,6 +240,7 @@ public class SandwichSet : MonoBehaviour {
 		}
 
 		FixPreservedSI ();
+		FixDrink ();
     }
     /// <summary>
     /// 假场景中装饰的目标位置调整y坐标

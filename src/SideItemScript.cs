@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class SideItemScript : MonoBehaviour {
+
+    public MatMeshPair[] matMeshPairs;      //各种装饰的集合
+}
