@@ -48,6 +48,8 @@ public class PlateScript : MonoBehaviour {
 		MatMeshPair mmp = matMeshPairs[num];
         GetComponent<MeshFilter>().mesh = mmp.mesh;//存储的MeshFilter赋予相应情况的mesh
         GetComponent<MeshRenderer>().material = mmp.material;//存储的MeshRenderer赋予相应情况的material
+        plateMat = GetComponent<MeshRenderer>().material;//换盘后重新取出正在渲染的Material
+        originColor = plateMat.color;       //原色也随之更新
     }
 
     /// <summary>

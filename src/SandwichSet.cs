@@ -57,7 +57,7 @@ public class SandwichSet : MonoBehaviour {
     private Vector3[] preservedSIPoses;             //准备在结束阶段归位的装饰物目标位置数组
     private Quaternion[] preservedSIRots;           //目标旋转
     private Transform[] endPieces = new Transform[6];//假场景物体
-    private Transform[] preservedSI;                //准备在结束归位的装饰
+    private Transform[] preservedSI = new Transform[0];//准备在结束归位的装饰
     private Transform preservedSICon;               //存放上一个数组的父物体
     private DrinkScript drinkForEnd;                //单独存放饮料脚本
     //调整参数
@@ -227,7 +227,8 @@ public class SandwichSet : MonoBehaviour {
 		}
         //调节父物体，生成结束
 		parent.transform.SetParent (plate.transform);
-		AddPreservedSI ();
+		if (sideItemPrefab != null)
+			AddPreservedSI ();
 		endSpawned = true;
     }
     /// <summary>
@@ -255,7 +256,8 @@ public class SandwichSet : MonoBehaviour {
     /// </summary>
     void FixDrink()
     {
-        drinkForEnd.FixDrink();
+        if (drinkForEnd != null)
+            drinkForEnd.FixDrink();
     }
 
     /// <summary>
@@ -270,7 +272,8 @@ public class SandwichSet : MonoBehaviour {
 			endPieces [i].position = Vector3.Lerp (endPieces [i].position, pos, (i + 1) * 1.7f * Time.deltaTime);
 		}
 		MovePreservedSI ();
-		drinkForEnd.PourBackDrink ();
+		if (drinkForEnd != null)
+			drinkForEnd.PourBackDrink ();
     }
 
     /// <summary>

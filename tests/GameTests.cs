@@ -112,6 +112,11 @@ public class GameTests {
         scene.Run("wait 0.1");
         for (int i = 0; i < 6; i++)
             scene.Run("plate");
+        PlateScript menuPlate = Engine.Objects.Select(o => o.GetComponent<PlateScript>()).Last(p => p != null && p.gameObject.activeInHierarchy);
+        Color origin = menuPlate.GetComponent<MeshRenderer>().material.color;
+        menuPlate.MakeFlash();
+        scene.Run("wait 0.05");
+        Assert.NotEqual(origin, menuPlate.GetComponent<MeshRenderer>().material.color);
         StartGame();
         PlateScript plate = Current().GetComponentInChildren<PlateScript>();
         Assert.Equal(2, plate.plateNum);
@@ -130,6 +135,19 @@ public class GameTests {
         scene.Run("wait 6");
         Assert.Equal(GameController.State.GameOverComplete, GameController.gameState);
         Assert.Equal(1f, drink.liquid.localScale.y);
+    }
+
+    [Fact]
+    public void EndingCompletesWithoutSideItemsOrDrink(){
+        foreach (SandwichSet prefab in scene.controller.sandwichSetPrefabs){
+            prefab.sideItemPrefab = null;
+            prefab.drinkPrefab = null;
+        }
+        StartGame();
+        TapAt(2.5f);
+        TapAt(4);
+        scene.Run("wait 6");
+        Assert.Equal(GameController.State.GameOverComplete, GameController.gameState);
     }
 
     [Fact]
