@@ -218,15 +218,14 @@ public class SandwichSet : MonoBehaviour {
 		float h = 0.1f;
 		for (int i = 2; i < 5; i++) {
 			endPoses [i] = new Vector3 (spPos.x, h, spPos.z);
-			// Index i maps to filling i-2 while it exists; otherwise it maps to Length+1, which
-			// gives index Length-1, the last prefab.
-			int num = i - 2 < wichedPrefabs.Length ? i : wichedPrefabs.Length + 1;
-			endPieces [i] = Instantiate (wichedPrefabs [num - 2], spPos, Quaternion.identity, parent).transform;//wichedPrefabs为预制数组
+			// Index i maps to filling i-2 while it exists; otherwise to the last prefab.
+			int num = i - 2 < wichedPrefabs.Length ? i - 2 : wichedPrefabs.Length - 1;
+			endPieces [i] = Instantiate (wichedPrefabs [num], spPos, Quaternion.identity, parent).transform;//wichedPrefabs为预制数组
 			endPieces[i].localScale = scaleSize;//里脊缩放为面包缩放
 			h -= 0.1f;
 		}
         //调节父物体，生成结束
-		parent.transform.SetParent (plate.transform);
+		parent.SetParent (plate.transform);
 		if (sideItemPrefab != null)
 			AddPreservedSI ();
 		endSpawned = true;
@@ -266,10 +265,9 @@ public class SandwichSet : MonoBehaviour {
     void MoveEndSample(){
         //MoveToward是直线运动，lerp是曲线运动，数组的foreach没有动态值
 		for (int i = 0; i < endPieces.Length; i++) {
-			Vector3 pos = endPoses [i];
 			// The lerp factor grows with the index, so lower pieces settle sooner: the flag at
 			// 1.7/s, the bottom bread at 10.2/s.
-			endPieces [i].position = Vector3.Lerp (endPieces [i].position, pos, (i + 1) * 1.7f * Time.deltaTime);
+			endPieces [i].position = Vector3.Lerp (endPieces [i].position, endPoses [i], (i + 1) * 1.7f * Time.deltaTime);
 		}
 		MovePreservedSI ();
 		if (drinkForEnd != null)
