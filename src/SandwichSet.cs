@@ -30,7 +30,7 @@ public class SandwichSet : MonoBehaviour {
     public float scaleCtrlStart;                    //面包伸缩的起始长度
     public float posCtrl;                           //用来控制z值
     public float scaleCtrl;                         //用来控制缩放长度
-    private int charge;                             //面包移动方向
+    private int direction;                          //面包移动方向
 
     public bool movePiece;                          //猜面包移动
     public bool matchPiece;                         //玩家按下后
@@ -124,12 +124,12 @@ public class SandwichSet : MonoBehaviour {
                 // Reverses at either end of the range -posCtrlStart..posCtrlStart (6..-6), so the
                 // halves bounce back and forth, always mirrored.
                 if(posCtrl >= -posCtrlStart){
-                    charge = -1;
+                    direction = -1;
                 }
                 if (posCtrl <= posCtrlStart){
-                    charge = 1;
+                    direction = 1;
                 }
-                posCtrl += charge * Time.deltaTime * breadSpeed;
+                posCtrl += direction * Time.deltaTime * breadSpeed;
                 
 
                 pieceUpper.transform.position = new Vector3(0, pieceY, -posCtrl);
@@ -401,10 +401,10 @@ public class SandwichSet : MonoBehaviour {
             scale = 1;
         // Fewer items fit on shorter bread: with scale 0.5, ceil(1.5) gives 2 items per row, and 1
         // per row (2 in total) is held back for the ending.
-        int can = Mathf.CeilToInt(len * scale);//可生成的装饰数
-        int can2 = len - can;//需要假场景生成的装饰数，先设置好数组
-        preservedSIPoses = new Vector3[can2 * 2];
-        preservedSIRots = new Quaternion[can2 * 2];
+        int spawnCount = Mathf.CeilToInt(len * scale);//可生成的装饰数
+        int preservedCount = len - spawnCount;//需要假场景生成的装饰数，先设置好数组
+        preservedSIPoses = new Vector3[preservedCount * 2];
+        preservedSIRots = new Quaternion[preservedCount * 2];
 
         GameObject gb = Instantiate(sideItemPrefab, new Vector3(-1.8f, 0.225f, 0), Quaternion.identity);
         preservedSICon = gb.transform;
@@ -426,7 +426,7 @@ public class SandwichSet : MonoBehaviour {
             randomCtrl[i] = Random.Range(-0.2f, 0.2f);
             Vector3 pos = new Vector3(x, yOffset, zOffset + randomCtrl[i]);
             Quaternion rot = Quaternion.Euler(new Vector3(0, ry, randomCtrl[i] * 5 + rotX));
-            if (i < can)//保证能生成的装饰会生成
+            if (i < spawnCount)//保证能生成的装饰会生成
             {
                 GameObject sp1 = new GameObject("side item 1");
                 sp1.transform.position = pos;
@@ -451,7 +451,7 @@ public class SandwichSet : MonoBehaviour {
             float x = i * xOffset;
             Vector3 pos = new Vector3(x, yOffset, zOffset + randomCtrl[i]);
             Quaternion rot = Quaternion.Euler(new Vector3(rx + randomCtrl[i] * 10, ry + randomCtrl[i], randomCtrl[i] * 20 + rotX));
-            if (i < can)
+            if (i < spawnCount)
             {
                 GameObject sp2 = new GameObject("side item 2");
                 sp2.transform.position = pos;
