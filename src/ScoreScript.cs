@@ -59,7 +59,6 @@ public class ScoreScript : MonoBehaviour {
     /// </summary>
     public void Zero(){
 		score = 0;
-		scoreTxt.text = score.ToString();
         UpdateTxt();
     }
     /// <summary>
